@@ -111,12 +111,12 @@ public class CarAI : MonoBehaviour {
 			car.cheating = 1.3f;
 		}
 		//if the player is ahead of you... cheat
-		else if (playerLapPosition < yourLapPosition){
+		else if (yourLapPosition < playerLapPosition){
 			// The gap maps 0 to -200 onto a multiplier of 1.3 to 3, eased in by Time.deltaTime; a
 			// player 100 ahead targets about 2.15.
 			car.cheating = Mathf.Lerp(
 				car.cheating,
-				Mathf.Lerp(1.3f, 3f, Mathf.InverseLerp(0,-200, playerLapPosition - yourLapPosition)),
+				Mathf.Lerp(1.3f, 3f, Mathf.InverseLerp(0,-200, yourLapPosition - playerLapPosition)),
 				Time.deltaTime
 			);
 		}
@@ -126,7 +126,7 @@ public class CarAI : MonoBehaviour {
 			// 0.625.
 			car.cheating = Mathf.Lerp(
 				car.cheating,
-				Mathf.Lerp(1f, 0.25f, Mathf.InverseLerp(0,200, playerLapPosition - yourLapPosition)),
+				Mathf.Lerp(1f, 0.25f, Mathf.InverseLerp(0,200, yourLapPosition - playerLapPosition)),
 				Time.deltaTime
 			);
 		}
@@ -145,6 +145,7 @@ public class CarAI : MonoBehaviour {
 		// Velocity is extrapolated by ten frames' worth of its last change, so a sudden stop from
 		// a collision reads as stalled before the car has fully halted.
 		Vector3 localVelocity = myTransform.InverseTransformDirection(myRigidbody.velocity + (myRigidbody.velocity - lastVelocity) * 10f);
+		lastVelocity = myRigidbody.velocity;
 		
 		// Only counts as stuck when the car wants to go forward yet is barely moving forward; the
 		// timer grows only while a wall is within backupDistance ahead.

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class FinishLine : MonoBehaviour {
+	public bool dead = false;
+}

@@ -1,0 +1,6 @@
+public enum PowerupType {
+	None,
+	Attack,
+	Defend,
+	Boost
+}

@@ -1,0 +1,3 @@
+public static class TerrainPerformanceStatic {
+	public static bool opponentShadowsOn = true;
+}
