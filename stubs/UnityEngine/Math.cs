@@ -64,7 +64,6 @@ public struct Quaternion {
 
 	public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
-	// Along the shorter way, normalized.
 	public static Quaternion Lerp(Quaternion a, Quaternion b, float t) {
 		float s = (a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0 ? -1 : 1) * Mathf.Clamp(t, 0, 1), r = 1 - Mathf.Clamp(t, 0, 1);
 		Quaternion q = new Quaternion(a.x * r + b.x * s, a.y * r + b.y * s, a.z * r + b.z * s, a.w * r + b.w * s);
@@ -72,7 +71,7 @@ public struct Quaternion {
 		return new Quaternion(q.x / length, q.y / length, q.z / length, q.w / length);
 	}
 
-	// Turns Vector3.forward onto forward without roll; the scripts pass the world's up as upwards.
+	// Without roll: the scripts pass the world's up.
 	public static Quaternion LookRotation(Vector3 forward, Vector3 upwards) {
 		Vector3 f = forward.normalized;
 		return Euler(-(float)Math.Asin(f.y) * Mathf.Rad2Deg, (float)Math.Atan2(f.x, f.z) * Mathf.Rad2Deg, 0);
@@ -116,5 +115,4 @@ public struct Color {
 	public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
 	public static Color green => new Color(0, 1, 0);
-	public static Color white => new Color(1, 1, 1);
 }

@@ -26,7 +26,7 @@ public class GameObject : Object {
 	public string name;
 	public string tag = "Untagged";
 	public readonly Transform transform;
-	internal readonly List<Component> components = new List<Component>();
+	internal readonly List<Component> components = new();
 
 	public GameObject(string name = "New Game Object") {
 		this.name = name;
@@ -35,21 +35,13 @@ public class GameObject : Object {
 		Scene.roots.Add(this);
 	}
 
-	internal bool inScene {
-		get {
-			Transform top = transform;
-			while (top.parent) top = top.parent;
-			return Scene.roots.Contains(top.gameObject);
-		}
-	}
-
 	public Component AddComponent(Type type) {
 		foreach (RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true))
 			if (!GetComponent(required.type)) AddComponent(required.type);
 		Component component = (Component)Activator.CreateInstance(type, true);
 		component.gameObject = this;
 		components.Add(component);
-		if (inScene) Scene.Call(component, "Awake");
+		if (Scene.Objects().Contains(this)) Scene.Call(component, "Awake");
 		return component;
 	}
 	public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -102,7 +94,7 @@ public class Transform : Component, IEnumerable {
 	internal Vector3 localPosition;
 	internal Quaternion localRotation = Quaternion.identity;
 	Transform parentTransform;
-	internal readonly List<Transform> children = new List<Transform>();
+	internal readonly List<Transform> children = new();
 
 	public Vector3 position {
 		get => parent ? parent.position + parent.rotation * localPosition : localPosition;
@@ -118,12 +110,11 @@ public class Transform : Component, IEnumerable {
 	public Transform parent {
 		get => parentTransform;
 		set {
-			bool live = gameObject.inScene;
 			Vector3 worldPosition = position;
 			Quaternion worldRotation = rotation;
 			if (parentTransform) parentTransform.children.Remove(this); else Scene.roots.Remove(gameObject);
 			parentTransform = value;
-			if (value) value.children.Add(this); else if (live) Scene.roots.Add(gameObject);
+			if (value) value.children.Add(this); else Scene.roots.Add(gameObject);
 			position = worldPosition;
 			rotation = worldRotation;
 		}

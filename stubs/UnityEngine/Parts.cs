@@ -1,5 +1,4 @@
-// A plain stand-in for the Unity engine, which doesn't run here: particles, light, camera, sound device,
-// terrain, gizmos, log, yield instructions and attributes.
+// A plain stand-in for the Unity engine, which doesn't run here: particles, light, camera, sound and more.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +15,7 @@ public class ParticleEmitter : Component {
 	public bool emit = true;
 	public float maxEmission = 20;
 	public float maxEnergy = 1;
-	readonly List<Particle> live = new List<Particle>();
+	readonly List<Particle> live = new();
 	float owed;
 
 	public int particleCount => live.Count;
@@ -34,7 +33,7 @@ public class ParticleEmitter : Component {
 		}
 		if (!emit) return;
 		for (owed += maxEmission * Time.deltaTime; owed >= 1; owed--)
-			Emit(transform.position, Vector3.zero, 1, maxEnergy, Color.white);
+			Emit(transform.position, Vector3.zero, 1, maxEnergy, new Color(1, 1, 1));
 	}
 }
 
@@ -47,12 +46,11 @@ public class Camera : Component {
 }
 
 public class AudioClip : Object {
-	public string name;
 	public float length = 1;
 }
 
 public class AudioSource : Component {
-	public static readonly List<AudioSource> played = new List<AudioSource>();
+	public static readonly List<AudioSource> played = new();
 	public AudioClip clip;
 	public float volume = 1;
 	public float pitch = 1;
@@ -67,15 +65,15 @@ public class Terrain : Component {
 }
 
 public static class Gizmos {
-	public static Color color = Color.white;
-	public static readonly List<(Vector3 from, Vector3 to, Color color)> lines = new List<(Vector3, Vector3, Color)>();
+	public static Color color;
+	public static readonly List<(Vector3 from, Vector3 to, Color color)> lines = new();
 
 	public static void DrawLine(Vector3 from, Vector3 to) => lines.Add((from, to, color));
 }
 
 public static class Debug {
 	public static void Log(object message, Object context = null) => Console.WriteLine($"{Time.time,6:F2}s  {message}");
-	public static void LogWarning(object message) => Log("warning: " + message);
+	public static void LogWarning(object message) => Log(message);
 }
 
 public class WaitForSeconds {

@@ -8,24 +8,20 @@ namespace UnityEngine;
 public class Rigidbody : Component {
 	public Vector3 velocity;
 	public Vector3 angularVelocity;
-	public bool useGravity = true;
 	public bool isKinematic;
-	readonly HashSet<Collider> inside = new HashSet<Collider>();
+	readonly HashSet<Collider> inside = new();
 
-	// Axis by axis: a body stops at a solid box on one axis and slides on the others.
+	// Axis by axis, a body stops where it would go deeper into a solid box.
 	internal override void Simulate() {
 		if (isKinematic) return;
-		if (useGravity) velocity += new Vector3(0, -9.81f, 0) * Time.deltaTime;
-		float turn = angularVelocity.magnitude * Mathf.Rad2Deg * Time.deltaTime;
-		if (turn > 0) transform.rotation = Quaternion.AngleAxis(turn, angularVelocity) * transform.rotation;
 		Collider own = GetComponent<Collider>();
-		List<Collider> others = own ? Physics.Colliders().Where(c => c != own).ToList() : new List<Collider>();
+		List<Collider> others = own ? Physics.Colliders().Where(c => c != own).ToList() : new();
 		for (int axis = 0; axis < 3; axis++) {
 			Vector3 move = Vector3.zero;
 			move[axis] = velocity[axis] * Time.deltaTime;
-			List<Collider> touching = others.Where(c => !c.isTrigger && c.Overlaps(own)).ToList();
 			transform.position += move;
-			if (others.Any(c => !c.isTrigger && !touching.Contains(c) && c.Overlaps(own))) {
+			Vector3 at = transform.position;
+			if (others.Any(c => !c.isTrigger && c.Overlaps(own) && Math.Abs((at - c.transform.position)[axis]) < Math.Abs((at - move - c.transform.position)[axis]))) {
 				transform.position -= move;
 				velocity[axis] = 0;
 			}
@@ -67,10 +63,6 @@ public class Collider : Component {
 		for (int axis = 0; axis < 3; axis++) {
 			float low = centre[axis] - extents[axis], high = centre[axis] + extents[axis];
 			startsInside &= origin[axis] > low && origin[axis] < high;
-			if (Math.Abs(direction[axis]) < 1e-6f) {
-				if (origin[axis] < low || origin[axis] > high) return false;
-				continue;
-			}
 			float first = (low - origin[axis]) / direction[axis], second = (high - origin[axis]) / direction[axis];
 			near = Math.Max(near, Math.Min(first, second));
 			far = Math.Min(far, Math.Max(first, second));

@@ -14,8 +14,8 @@ public static class Time {
 
 class Routine {
 	public MonoBehaviour owner;
-	public string name;
 	public IEnumerator body;
+	public string name;
 	public float wake;
 	public int frame;
 	public bool done;
@@ -23,10 +23,10 @@ class Routine {
 
 public static class Scene {
 	public const float step = 0.02f;
-	internal static readonly List<GameObject> roots = new List<GameObject>();
-	internal static readonly List<Routine> routines = new List<Routine>();
-	internal static readonly List<(MonoBehaviour owner, string name, float due)> invokes = new List<(MonoBehaviour, string, float)>();
-	internal static readonly List<(Object target, float due)> doomed = new List<(Object, float)>();
+	internal static readonly List<GameObject> roots = new();
+	internal static readonly List<Routine> routines = new();
+	internal static readonly List<(MonoBehaviour owner, string name, float due)> invokes = new();
+	internal static readonly List<(Object target, float due)> doomed = new();
 	static int frame;
 
 	public static void Reset() {
@@ -44,7 +44,7 @@ public static class Scene {
 	}
 
 	public static List<GameObject> Objects() {
-		List<GameObject> all = new List<GameObject>();
+		List<GameObject> all = new();
 		void Add(GameObject o) { all.Add(o); foreach (Transform child in o.transform.children) Add(child.gameObject); }
 		roots.ForEach(Add);
 		return all;
@@ -65,9 +65,7 @@ public static class Scene {
 		foreach (Component component in objects.SelectMany(o => o.components).ToList()) if (component) component.Simulate();
 		Each(scripts, "Update");
 		foreach (Routine routine in routines.ToList())
-			if (!routine.done && routine.frame < frame && Due(routine.wake)) {
-				if (routine.owner) Advance(routine); else routine.done = true;
-			}
+			if (!routine.done && routine.frame < frame && Due(routine.wake)) Advance(routine);
 		routines.RemoveAll(r => r.done);
 		foreach (var invoke in invokes.Where(i => Due(i.due)).ToList()) {
 			invokes.Remove(invoke);
@@ -101,9 +99,10 @@ public static class Scene {
 		Advance(routine);
 	}
 
+	// Those of a destroyed owner stop.
 	static void Advance(Routine routine) {
 		routine.frame = frame;
-		if (!routine.body.MoveNext()) routine.done = true;
+		if (!routine.owner || !routine.body.MoveNext()) routine.done = true;
 		else routine.wake = Time.time + (routine.body.Current is WaitForSeconds wait ? wait.seconds : 0);
 	}
 
@@ -123,14 +122,15 @@ public static class Scene {
 	// References inside the copy point at the copies.
 	internal static Object Copy(Object original, Action<Transform> place) {
 		GameObject source = original as GameObject ?? ((Component)original).gameObject;
-		Dictionary<object, Object> map = new Dictionary<object, Object>(ReferenceEqualityComparer.Instance);
+		var map = new Dictionary<object, Object>(ReferenceEqualityComparer.Instance);
 		GameObject copy = Clone(source, null, map);
 		copy.name += "(Clone)";
 		place?.Invoke(copy.transform);
-		foreach (KeyValuePair<object, Object> pair in map)
-			if (pair.Value is Component component && !(component is Transform))
-				foreach (FieldInfo field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-					if (!field.IsNotSerialized) field.SetValue(component, field.GetValue(pair.Key) is Object o && map.TryGetValue(o, out Object made) ? made : field.GetValue(pair.Key));
+		foreach (var (from, to) in map.Where(pair => pair.Value is Component and not Transform))
+			foreach (FieldInfo field in to.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public)) {
+				object value = field.GetValue(from);
+				field.SetValue(to, value is Object o && map.TryGetValue(o, out Object made) ? made : value);
+			}
 		roots.Add(copy);
 		foreach (Object made in map.Values.ToList()) if (made is MonoBehaviour script) Call(script, "Awake");
 		return map[original];
@@ -144,7 +144,7 @@ public static class Scene {
 		if (parent) copy.transform.parent = parent;
 		copy.transform.localPosition = source.transform.localPosition;
 		copy.transform.localRotation = source.transform.localRotation;
-		foreach (Component component in source.components.Where(c => !(c is Transform))) {
+		foreach (Component component in source.components.Skip(1)) {
 			Component made = (Component)Activator.CreateInstance(component.GetType(), true);
 			made.gameObject = copy;
 			copy.components.Add(made);
