@@ -10,14 +10,14 @@ public static class Program {
 
 	public static void Main() {
 		UnityEngine.Random.InitState(3);
-		Console.WriteLine("Fireworks: Toggle(true), 3 s later Toggle(false), then SendBurst");
+		Console.WriteLine("Fireworks");
 		GameObject shooter = Scenes.Fireworks().gameObject;
 		Watch();
 		shooter.SendMessage("Toggle", true);
 		Action countRings = () => {
 			if (Math.Round(Time.time / Scene.step) % 50 != 0) return;
 			var rings = UnityEngine.Object.FindObjectsOfType(typeof(EmitRingOfExpandingParticles)).Cast<Component>();
-			Console.WriteLine($"{Time.time,6:F2}s  particles in explosion rings: {rings.Sum(r => r.particleEmitter.particleCount)}");
+			Print($"particles in explosion rings: {rings.Sum(r => r.particleEmitter.particleCount)}");
 		};
 		Run(3, countRings);
 		shooter.SendMessage("Toggle", false);
@@ -25,7 +25,7 @@ public static class Program {
 		Run(6, countRings);
 
 		Scene.Reset();
-		Console.WriteLine("\nRace: three opponents and the player's car, whose hands steer as the computer would");
+		Console.WriteLine("\nRace");
 		TerrainPerformanceStatic.opponentShadowsOn = false;
 		Track track = Scenes.Race(3);
 		Scenes.Box<Collider>("Barrier", Scenes.Around(2) + new Vector3(9, 1, 2), Quaternion.identity, new Vector3(1, 2, 16), false);
@@ -36,7 +36,7 @@ public static class Program {
 		boost.type = PowerupType.Boost;
 		Coin coin = Scenes.Box<Coin>("Coin", Scenes.Around(6), Scenes.Along(6), new Vector3(10, 4, 1), true);
 		coin.gameObject.AddComponent<Rotate>().rotation = new Vector3(0, 90, 0);
-		coin.pickupSound = attack.pickupSound = boost.pickupSound = new AudioClip { name = "pickup", length = 0.5f };
+		coin.pickupSound = attack.pickupSound = boost.pickupSound = new AudioClip();
 		CarAI hands = track.player.GetComponent<CarAI>();
 		Watch();
 		for (float end = 60; Time.time < end; ) Run(Scene.step, () => {
@@ -45,18 +45,18 @@ public static class Program {
 			int frame = (int)Math.Round(Time.time / Scene.step);
 			if (frame == 50) {
 				hands.OnDrawGizmosSelected();
-				Console.WriteLine($"{Time.time,6:F2}s  the player's car selected: a line from {Gizmos.lines[0].from} to {Gizmos.lines[0].to}, green {Gizmos.lines[0].color.g}");
+				Print($"the player's car selected: a line from {Gizmos.lines[0].from} to {Gizmos.lines[0].to}, green {Gizmos.lines[0].color.g}");
 			}
 			if (frame % 150 == 0) {
 				foreach (Car car in track.opponents.Prepend(track.player))
-					Console.WriteLine($"{Time.time,6:F2}s  {car.name}: lapPosition {car.lapPosition:F0}, cheating {car.cheating:F2}");
-				if (coin) Console.WriteLine($"{Time.time,6:F2}s  the coin has turned to {coin.transform.eulerAngles.y:F0}°");
+					Print($"{car.name}: lapPosition {car.lapPosition:F0}, cheating {car.cheating:F2}");
+				if (coin) Print($"the coin has turned to {coin.transform.eulerAngles.y:F0}°");
 			}
 			if (track.manager.raceOver && end == 60) end = Time.time + 4;
 		});
 	}
 
-	// Steps the scene, after each step printing each object that appears or goes and each fact of it that changes.
+	// After each step, prints the objects that appear or go and the facts of them that change.
 	static void Run(float seconds, Action afterStep) {
 		for (float end = Time.time + seconds; Time.time < end - 0.001f; afterStep()) {
 			Scene.Step();
@@ -66,11 +66,13 @@ public static class Program {
 				string change = before.TryGetValue(thing, out var had)
 					? string.Join(" ", facts.Except(had).Select(f => "+" + f).Concat(had.Except(facts).Select(f => "-" + f)))
 					: "appears: " + string.Join(" ", facts);
-				if (change != "") Console.WriteLine($"{Time.time,6:F2}s  {thing.name} {change}");
+				if (change != "") Print($"{thing.name} {change}");
 			}
-			foreach (GameObject gone in before.Keys.Where(o => !seen.ContainsKey(o))) Console.WriteLine($"{Time.time,6:F2}s  {gone.name} is destroyed");
+			foreach (GameObject gone in before.Keys.Where(o => !seen.ContainsKey(o))) Print($"{gone.name} is destroyed");
 		}
 	}
+
+	static void Print(string text) => Console.WriteLine($"{Time.time,6:F2}s  {text}");
 
 	static void Watch() => seen = Scene.Objects().ToDictionary(o => o, Facts);
 

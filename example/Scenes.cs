@@ -1,12 +1,11 @@
-// The engine's part, as a scene file would hold it: the objects of the firework and race scenes, with
-// their components, public fields and prefabs.
+// The firework and race scenes as a scene file would hold them: objects, components, fields and prefabs.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class Track {
 	public RaceManager manager;
 	public Car player;
-	public List<Car> opponents = new List<Car>();
+	public List<Car> opponents = new();
 	public Waypoint[] waypoints = new Waypoint[8];
 	public CarCamera camera;
 }
@@ -28,7 +27,6 @@ public static class Scenes {
 		return made.AddComponent<T>();
 	}
 
-	// A shooter with three barrels, its shell and explosion prefabs, and the light that they flash.
 	public static FireworksShooter Fireworks() {
 		GameObject explosion = Scene.Prefab("Explosion");
 		explosion.AddComponent<ParticleEmitter>().emit = false;
@@ -48,7 +46,6 @@ public static class Scenes {
 		GameObject shell = Scene.Prefab("Shell");
 		InitialVelocity launch = shell.AddComponent<InitialVelocity>();
 		launch.initialVelocity = new Vector3(0, 18, 0);
-		launch.initialAngularVelocity = new Vector3(0, 2, 0);
 		launch.translationalMagnitudeRandomizationPercentage = 10;
 		RandomRotationAtStart tilt = shell.AddComponent<RandomRotationAtStart>();
 		tilt.axisToRandomize = RandomRotationAtStart.Axises.XZ;
@@ -68,7 +65,7 @@ public static class Scenes {
 
 		GameObject sky = Make("Sky light", new Vector3(0, 30, 0));
 		sky.tag = "FireworkLight";
-		sky.AddComponent<FireworkLight>().light.intensity = 0;
+		sky.AddComponent<FireworkLight>();
 
 		GameObject shooter = Make("Shooter", Vector3.zero);
 		for (int i = -1; i <= 1; i++)
@@ -88,8 +85,7 @@ public static class Scenes {
 
 	public static Quaternion Along(int i) => Quaternion.LookRotation(Around(i + 1) - Around(i), Vector3.up);
 
-	// The ring of waypoints, the first the StartWaypoint and the fifth a helper, the finish line just past
-	// the start and the cars just past the finish line: the player's car and the opponents beside it.
+	// The finish line stands just past the StartWaypoint, and the cars just past the finish line.
 	public static Track Race(int opponents) {
 		Track track = new Track();
 		Make("Terrain", Vector3.zero).AddComponent<Terrain>();
@@ -115,7 +111,6 @@ public static class Scenes {
 		for (int i = 0; i <= opponents; i++) {
 			Vector3 place = start.position + start.forward * 4 + start.right * (2 * i - 3) + Vector3.up * 0.5f;
 			Car car = Box<Rigidbody>(i == 0 ? "Player" : "Kart " + i, place, start.rotation, new Vector3(0.6f, 0.6f, 0.6f), false).gameObject.AddComponent<Car>();
-			car.rigidbody.useGravity = false;
 			car.playerControl = i == 0;
 			car.happyPeoplePrefab = happyPeople;
 			car.carCamera = track.camera;

@@ -6,7 +6,6 @@ public class FireworkLight : MonoBehaviour {
 	public float fadePerSecond = 16f;
 	
 	void Flash () {
-		// Receives the "Flash" message that InstantiateSetOfRandomAfterDelay sends with triggerLight.
 		light.intensity = flashIntensity;
 	}
 	

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 public static class AudioSourcex {
-	// Plays the clip from a new object at the transform's place, gone when the clip ends.
-	public static AudioSource PlayClipAtTransform(AudioClip clip, Transform transform, float volume, float pitch) {
+	public static void PlayClipAtTransform(AudioClip clip, Transform transform, float volume, float pitch) {
 		GameObject player = new GameObject("One shot audio");
 		player.transform.position = transform.position;
 		AudioSource source = player.AddComponent<AudioSource>();
@@ -11,6 +10,5 @@ public static class AudioSourcex {
 		source.pitch = pitch;
 		source.Play();
 		Object.Destroy(player, clip.length / pitch);
-		return source;
 	}
 }

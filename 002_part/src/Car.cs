@@ -2,16 +2,15 @@ using UnityEngine;
 
 [RequireComponent(typeof(Rigidbody))]
 public class Car : MonoBehaviour {
-	public float steeringInput = 0f;
-	public float motorInput = 0f;
-	public bool brake = false;
+	public float steeringInput;
+	public float motorInput;
+	public bool brake;
 	
-	public bool playerControl = false;
-	public bool inputLocked = false;
-	public bool dead = false;
+	public bool playerControl;
+	public bool inputLocked;
+	public bool dead;
 	
-	public float lapPosition = 0f;
-	//speed multiplier that CarAI sets for rubber-banding; 1 is fair
+	public float lapPosition;
 	public float cheating = 1f;
 	public PowerupType heldPowerup = PowerupType.None;
 	
@@ -24,11 +23,10 @@ public class Car : MonoBehaviour {
 	public float topSpeed = 15f;
 	public float maxSteeringAngle = 30f;
 	
-	//motion state, reset on respawn
-	public float motorTorque = 0f;
-	public float motorAccel = 0f;
-	public float motorSpeed = 0f;
-	public float steeringAngle = 0f;
+	public float motorTorque;
+	public float motorAccel;
+	public float motorSpeed;
+	public float steeringAngle;
 	
 	CarAI carAI;
 	
@@ -43,12 +41,10 @@ public class Car : MonoBehaviour {
 		motorTorque = driving ? motorInput * cheating : 0f;
 		steeringAngle = driving ? steeringInput * maxSteeringAngle : 0f;
 		
-		// Speed eases toward the motor's, or down to a stop while braking.
 		motorSpeed = Vector3.Dot(rigidbody.velocity, transform.forward);
 		motorAccel = ((brake ? 0f : motorTorque * topSpeed) - motorSpeed) * 2f;
 		motorSpeed += motorAccel * Time.deltaTime;
 		
-		// Turns faster the faster it goes, and the other way round in reverse.
 		transform.Rotate(Vector3.up * (steeringAngle * motorSpeed * 0.25f * Time.deltaTime));
 		rigidbody.velocity = transform.forward * motorSpeed + Vector3.up * rigidbody.velocity.y;
 	}

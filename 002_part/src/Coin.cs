@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class Coin : MonoBehaviour {
-	public bool dead = false;
+	public bool dead;
 	public AudioClip pickupSound;
 	
 	public void OnPickedUp (Car car) {

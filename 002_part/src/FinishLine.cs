@@ -1,5 +1,5 @@
 using UnityEngine;
 
 public class FinishLine : MonoBehaviour {
-	public bool dead = false;
+	public bool dead;
 }

@@ -6,12 +6,11 @@ public class HappyPeople : MonoBehaviour {
 	public Car car;
 	public Vector3 carRespawnPosition;
 	public Quaternion carRespawnRotation;
-	public float delay = 1f;
 	[HideInInspector]
-	public bool done = false;
+	public bool done;
 	
 	IEnumerator Start () {
-		yield return new WaitForSeconds(delay);
+		yield return new WaitForSeconds(1f);
 		car.transform.position = carRespawnPosition;
 		car.transform.rotation = carRespawnRotation;
 		car.rigidbody.velocity = Vector3.zero;

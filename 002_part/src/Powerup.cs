@@ -1,7 +1,7 @@
 using UnityEngine;
 
 public class Powerup : MonoBehaviour {
-	public bool dead = false;
+	public bool dead;
 	public PowerupType type = PowerupType.Attack;
 	public AudioClip pickupSound;
 	

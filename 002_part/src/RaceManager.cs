@@ -5,16 +5,16 @@ using System.Collections.Generic;
 public class RaceManager : MonoBehaviour {
 	static RaceManager instance;
 	
-	public bool running = false;
-	public bool raceOver = false;
+	public bool running;
+	public bool raceOver;
 	public Car playerCar;
 	//the race is one lap: its length in lapPosition is the waypoint loop's
-	public float raceLength = 0f;
+	public float raceLength;
 	public float respawnSpacing = 2f;
 	
 	Dictionary<Waypoint, float> distanceFromStart = new Dictionary<Waypoint, float>();
 	Dictionary<Car, int> laps = new Dictionary<Car, int>();
-	int finishedCars = 0;
+	int finishedCars;
 	
 	public static RaceManager Instance () {
 		return instance;
@@ -25,7 +25,6 @@ public class RaceManager : MonoBehaviour {
 	}
 	
 	void Start () {
-		// Measures the loop once, from the StartWaypoint round to it again.
 		Waypoint start = (Waypoint)GameObject.FindWithTag("StartWaypoint").GetComponent(typeof(Waypoint));
 		Waypoint waypoint = start;
 		do {
@@ -50,7 +49,6 @@ public class RaceManager : MonoBehaviour {
 		Debug.Log(car.name + " did lap " + laps[car]);
 	}
 	
-	// Laps done, then the way from the start to the last real waypoint and on toward the next.
 	public float GetLapPosition (Car car) {
 		CarAI carAI = (CarAI)car.GetComponent(typeof(CarAI));
 		Vector3 from = carAI.lastRealWaypoint.transform.position;

@@ -2,12 +2,11 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-// A trigger box across the track; the cars drive from one to its next.
 public class Waypoint : MonoBehaviour {
 	public Waypoint next;
-	public bool helper = false;
-	public bool startOfHelper = false;
-	public float spawnOffset = 0f;
+	public bool helper;
+	public bool startOfHelper;
+	public float spawnOffset;
 	
 	List<int> takenRespawnOffsets = new List<int>();
 	
@@ -19,7 +18,6 @@ public class Waypoint : MonoBehaviour {
 		return GetOffsetedPosition(1f);
 	}
 	
-	// -1 is the left end of the box, 1 the right end and 0 its middle.
 	public Vector3 GetOffsetedPosition (float offset) {
 		Collider box = (Collider)GetComponent(typeof(Collider));
 		return transform.position + transform.right * (offset * box.size.x * 0.5f);
