@@ -46,6 +46,6 @@ public class Car : MonoBehaviour {
 		motorSpeed += motorAccel * Time.deltaTime;
 		
 		transform.Rotate(Vector3.up * (steeringAngle * motorSpeed * 0.25f * Time.deltaTime));
-		rigidbody.velocity = transform.forward * motorSpeed + Vector3.up * rigidbody.velocity.y;
+		rigidbody.velocity = transform.forward * motorSpeed;
 	}
 }
