@@ -137,8 +137,8 @@ public static class Scene {
 	}
 
 	static GameObject Clone(GameObject source, Transform parent, Dictionary<object, Object> map) {
-		GameObject copy = new GameObject(source.name) { tag = source.tag };
-		roots.Remove(copy);
+		GameObject copy = Prefab(source.name);
+		copy.tag = source.tag;
 		map[source] = copy;
 		map[source.transform] = copy.transform;
 		if (parent) copy.transform.parent = parent;
