@@ -154,7 +154,7 @@ public class GameTests {
 		Assert.Equal(4.8f, light.intensity, 3);
 	}
 
-	// The rubber-band both ways against the player at 100, and the cheat near the end.
+	// The rubber-band both ways against the player at 100, the cheat near the end, and gentle steering at a crawl.
 	[Fact]
 	public void R1_drives_to_next_waypoint_rubber_bands_and_stops_when_race_over() {
 		var track = Scenes.Race(1);
@@ -170,6 +170,13 @@ public class GameTests {
 			Driver(kart).Drive();
 			Assert.Equal(lapPosition == 0 ? 1.023f : lapPosition == 200 ? 0.9925f : 1.3f, kart.cheating, 4);
 		}
+		// A steady crawl turned off the goal eases the wheel over.
+		kart.transform.Rotate(Vector3.up * 60);
+		kart.rigidbody.velocity = kart.transform.forward;
+		Driver(kart).Drive();
+		kart.steeringInput = 0;
+		Driver(kart).Drive();
+		Assert.InRange(kart.steeringInput, -0.2f, 0.2f);
 		track.manager.raceOver = true;
 		Scene.Run(3);
 		Assert.True(kart.rigidbody.velocity.magnitude < 0.1f);
