@@ -226,7 +226,7 @@ public class CarAI : MonoBehaviour {
 		
 		
 		// Enforces at least half throttle in whichever direction motor points; a motor of exactly
-		// zero stays zero because Mathf.Sign(0) is 1 times zero.
+		// zero gets half forward, as Mathf.Sign(0) is 1.
 		if (Mathf.Abs(motor) < 0.5f) motor = Mathf.Sign(motor) * 0.5f;	
 		
 		
