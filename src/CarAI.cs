@@ -133,9 +133,9 @@ public class CarAI : MonoBehaviour {
 		
 		
 		//break down the accelerator/steering amounts
-		Vector3 waypointPosition = myTransform.position;
+		Vector3 carPosition = myTransform.position;
 		Vector3 goalPosition = nextWaypoint.GetOffsetedPosition(waypointOffset);
-		Vector3 localPosition = myTransform.InverseTransformDirection(goalPosition - waypointPosition);
+		Vector3 localPosition = myTransform.InverseTransformDirection(goalPosition - carPosition);
 		
 		//first, some basic inputs
 		float steer = localPosition.x;
