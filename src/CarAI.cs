@@ -73,7 +73,7 @@ public class CarAI : MonoBehaviour {
 		
 		nextWaypoint = lastWaypoint.next;
 		nextRealWaypoint = nextWaypoint;
-		waypointOffset = Random.Range(-1f*1,1f);
+		waypointOffset = Random.Range(-1f,1f);
 
 		
 	}
@@ -288,7 +288,7 @@ public class CarAI : MonoBehaviour {
 				gettingHelp = true;
 			}
 			
-			waypointOffset = Mathf.Clamp(waypointOffset + Random.Range(-1f * waypointDrift, waypointDrift), -1f*1,1f);
+			waypointOffset = Mathf.Clamp(waypointOffset + Random.Range(-1f * waypointDrift, waypointDrift), -1f,1f);
 			
 			lastWaypoint = otherWaypoint; 
 			nextWaypoint = otherWaypoint.next; 
