@@ -1,4 +1,4 @@
-// A test a job of JOBS.md, then the rules they rest on, run on the example's scenes.
+// One test a job of the scripts, then the rules they rest on, run on the example's scenes.
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -33,7 +33,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void F1_shooter_fires_until_toggled_off_then_bursts() {
+	public void shooter_fires_until_toggled_off_then_bursts() {
 		var shooter = Scenes.Fireworks().gameObject;
 		shooter.SendMessage("Toggle", true);
 		Scene.Run(1.4f);
@@ -47,7 +47,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void F2_initial_velocity_turned_by_rotation() {
+	public void initial_velocity_turned_by_rotation() {
 		var shell = Scenes.Make("Shell", Vector3.zero);
 		shell.transform.rotation = Quaternion.Euler(0, 0, 90);
 		var launch = shell.AddComponent<InitialVelocity>();
@@ -61,7 +61,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void F3_random_rotation_of_chosen_axis_blended() {
+	public void random_rotation_of_chosen_axis_blended() {
 		var prefab = Scene.Prefab("Thing");
 		prefab.transform.eulerAngles = new Vector3(30, 0, 0);
 		var random = prefab.AddComponent<RandomRotationAtStart>();
@@ -74,7 +74,7 @@ public class GameTests {
 	}
 
 	[Theory, InlineData(true), InlineData(false)]
-	public void F4_explosions_after_shared_or_own_delays(bool allAtOnce) {
+	public void explosions_after_shared_or_own_delays(bool allAtOnce) {
 		var shell = Shell(3, allAtOnce);
 		var times = new System.Collections.Generic.HashSet<float>();
 		for (int made = 0; Time.time < 2.1f; made = Count("Explosion(Clone)")) {
@@ -87,7 +87,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void F5_toggle_switches_emission() {
+	public void toggle_switches_emission() {
 		var trail = new GameObject("Trail");
 		var emitter = trail.AddComponent<ParticleEmitter>();
 		trail.AddComponent<EffectToggleActiveParticleReceiver>();
@@ -96,7 +96,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void F6_ring_particles_evenly_turned() {
+	public void ring_particles_evenly_turned() {
 		var explosion = Scenes.Fireworks().prefabs[0].GetComponent<InstantiateSetOfRandomAfterDelay>().prefabs[0];
 		explosion.GetComponent<EmitRingOfExpandingParticles>().initialDelay = 0.5f;
 		var ring = ((GameObject)Object.Instantiate(explosion)).GetComponent<ParticleEmitter>();
@@ -109,7 +109,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void F7_emission_stops_after_delay() {
+	public void emission_stops_after_delay() {
 		var emitter = new GameObject("Smoke").AddComponent<ParticleEmitter>();
 		emitter.gameObject.AddComponent<StopEmittingParticleAfterDelay>().delay = 0.5f;
 		Scene.Run(0.5f);
@@ -119,7 +119,7 @@ public class GameTests {
 	}
 
 	[Theory, InlineData(true), InlineData(false)]
-	public void F8_destroyed_after_delay_detached_children_survive(bool detachChildren) {
+	public void destroyed_after_delay_detached_children_survive(bool detachChildren) {
 		var parent = new GameObject("Parent");
 		var child = Scenes.Make("Child", Vector3.zero, parent.transform);
 		var destroy = parent.AddComponent<DestroyAfterDelay>();
@@ -133,7 +133,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void F9_unparented_in_place() {
+	public void unparented_in_place() {
 		var parent = Scenes.Make("Parent", new Vector3(1, 2, 3));
 		parent.transform.rotation = Quaternion.Euler(0, 90, 0);
 		var child = Scenes.Make("Child", new Vector3(4, 5, 6), parent.transform);
@@ -145,7 +145,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void F10_explosion_flashes_light_which_fades() {
+	public void explosion_flashes_light_which_fades() {
 		Shell(1, true);
 		var light = GameObject.FindWithTag("FireworkLight").GetComponent<Light>();
 		Scene.Run(1);
@@ -156,7 +156,7 @@ public class GameTests {
 
 	// The rubber-band both ways against the player at 100, the cheat near the end, and gentle steering at a crawl.
 	[Fact]
-	public void R1_drives_to_next_waypoint_rubber_bands_and_stops_when_race_over() {
+	public void drives_to_next_waypoint_rubber_bands_and_stops_when_race_over() {
 		var track = Scenes.Race(1);
 		var kart = track.opponents[0];
 		var goal = track.waypoints[1].transform.position;
@@ -183,7 +183,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void R1_stuck_on_wall_backs_off() {
+	public void stuck_on_wall_backs_off() {
 		var kart = Scenes.Race(1).opponents[0].transform;
 		float start = kart.position.z, back = 0;
 		Scenes.Make("Wall", kart.position + kart.forward * 0.6f).AddComponent<Collider>().size = new Vector3(20, 4, 0.5f);
@@ -192,7 +192,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void R2_waypoints_and_lap_ignoring_dead_end() {
+	public void waypoints_and_lap_ignoring_dead_end() {
 		var track = Scenes.Race(1);
 		var kart = track.opponents[0];
 		OnTrack<Waypoint>(track, 8);
@@ -203,7 +203,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void R3_kill_zone_respawn_and_slot_freed() {
+	public void kill_zone_respawn_and_slot_freed() {
 		var track = Scenes.Race(1);
 		var kart = track.opponents[0].transform;
 		var at = track.waypoints[1];
@@ -221,7 +221,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void R3_respawn_after_8_seconds_without_progress() {
+	public void respawn_after_8_seconds_without_progress() {
 		var driver = Driver(Scenes.Race(0).player);
 		Scene.Run(8);
 		Assert.False(driver.respawning);
@@ -230,7 +230,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void R4_coin_picked_up_once() {
+	public void coin_picked_up_once() {
 		var coin = OnTrack<Coin>(Scenes.Race(2), 7);
 		coin.pickupSound = new AudioClip();
 		Scene.Run(1);
@@ -239,7 +239,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void R5_powerup_used_after_wait_kept_while_locked() {
+	public void powerup_used_after_wait_kept_while_locked() {
 		var track = Scenes.Race(1);
 		var kart = track.opponents[0];
 		var powerup = OnTrack<Powerup>(track, 7);
@@ -256,7 +256,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void R6_places_in_turn_and_player_ends_race() {
+	public void places_in_turn_and_player_ends_race() {
 		var track = Scenes.Race(2);
 		var line = OnTrack<FinishLine>(track, 9);
 		for (int i = 0; i < 100; i++) {
@@ -270,7 +270,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void R7_pickup_sound_at_camera_after_delay() {
+	public void pickup_sound_at_camera_after_delay() {
 		var track = Scenes.Race(0);
 		track.camera.damping = 0;
 		var driver = Driver(track.player);
@@ -282,7 +282,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void R8_gizmo_line_to_target() {
+	public void gizmo_line_to_target() {
 		var track = Scenes.Race(0);
 		var driver = Driver(track.player);
 		Scene.Step();
@@ -291,7 +291,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void R9_rotate_spins_at_rate() {
+	public void rotate_spins_at_rate() {
 		var rotate = new GameObject("Pickup").AddComponent<Rotate>();
 		rotate.rotation = new Vector3(0, 90, 0);
 		Scene.Step();
@@ -301,7 +301,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void R10_opponent_shadow_removed_after_a_frame() {
+	public void opponent_shadow_removed_after_a_frame() {
 		TerrainPerformanceStatic.opponentShadowsOn = false;
 		var track = Scenes.Race(1);
 		Scene.Step();
